@@ -3,7 +3,7 @@ using SailPlayPlugin.App.Wpf.Models.Config;
 
 namespace SailPlayPlugin.App.Wpf.ViewModels.Config
 {
-	public class MtsPremiumConfiguratorViewModel : BaseViewModel
+	public partial class MtsPremiumConfiguratorViewModel : BaseViewModel
 	{
         public new MtsPremiumConfiguratorModel Model => base.Model as MtsPremiumConfiguratorModel;
 

@@ -2,15 +2,15 @@ namespace SailPlayPlugin.App.Wpf.Models
 {
     using System;
     using System.Windows;
-    using Awesome.Iiko.Worker.Extensions;
     using Base;
     using Extensions;
     using Extensions.Order.SailPlay;
-    using Helpers;
+    using App.Helpers;
     using Resources;
     using Resto.Front.Api;
     using Resto.Front.Api.UI;
     using Views;
+    using PluginContext = SailPlayPlugin.PluginContext;
 
     /// <summary>
     /// Модель отображения окна выбора транзакции.

@@ -18,6 +18,7 @@ namespace SailPlayPlugin.App.Wpf.Models
     using Resto.Front.Api;
     using Resto.Front.Api.Data.Orders;
     using Resto.Front.Api.UI;
+    using PluginContext = SailPlayPlugin.PluginContext;
 
     /// <summary>
     /// Модель отображения окна начало чекина.

@@ -16,6 +16,7 @@ namespace SailPlayPlugin.App.Wpf.Models
     using Extensions;
     using Resto.Front.Api;
     using Resto.Front.Api.UI;
+    using PluginContext = SailPlayPlugin.PluginContext;
 
     /// <summary>
     /// Модель просмотра нового профиля гостя.

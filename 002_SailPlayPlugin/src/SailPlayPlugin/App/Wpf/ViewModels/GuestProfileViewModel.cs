@@ -19,7 +19,7 @@ namespace SailPlayPlugin.App.Wpf.ViewModels
 
         public Gender Gender
         {
-            get => Model?.Gender ?? Gender.male;
+            get => Model?.Gender ?? Gender.Male;
             set { Model.Gender = value; }
         }
 
@@ -63,12 +63,12 @@ namespace SailPlayPlugin.App.Wpf.ViewModels
 
         public RelayCommand MaleSelectCommand
         {
-            get { return new RelayCommand(_ => { Model?.MaleSelect(); }, __ => Gender == Gender.male); }
+            get { return new RelayCommand(_ => { Model?.MaleSelect(); }, __ => Gender == Gender.Male); }
         }
 
         public RelayCommand FemaleSelectCommand
         {
-            get { return new RelayCommand(_ => { Model?.FemaleSelect(); }, __ => Gender == Gender.female); }
+            get { return new RelayCommand(_ => { Model?.FemaleSelect(); }, __ => Gender == Gender.Female); }
         }
 
         public RelayCommand CloseCommand
