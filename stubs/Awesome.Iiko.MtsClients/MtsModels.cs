@@ -1,33 +1,34 @@
-// Stand-in for the maker's MTS Premium API client (Awesome.Iiko.MtsClients): configuration, premium status and
-// the point-of-sale (location) data. Written from the plug-in's callers.
+// Stand-in for the maker's MTS Premium client (Awesome.Iiko.MtsClients): config, interfaces, premium status, location.
+using System;
+using Awesome.Iiko.MtsClients.Enum;
 using Awesome.Iiko.MtsClients.Interfaces;
+using Awesome.Iiko.MtsClients.Models;
+using RestSharp;
 
 namespace Awesome.Iiko.MtsClients.Interfaces
 {
-    /// <summary>
-    /// Настройки подключения к МТС Premium.
-    /// </summary>
     public interface IMtsConfig
     {
         string Server { get; set; }
         string AuthorizationToken { get; set; }
         string LocationId { get; set; }
     }
+
+    public interface IPremiumClient
+    {
+        RestResponse<MtsLocation> GetLocationData(string locationId);
+        RestResponse SetHistoryItem(Guid clientId, string locationId, Guid orderId, DateTime closeTime);
+        PremiumStatus GetPremiumStatus(Guid clientId);
+    }
 }
 
 namespace Awesome.Iiko.MtsClients.Enum
 {
-    /// <summary>
-    /// Статус подписки МТС Premium.
-    /// </summary>
     public enum PremiumStatus { None, Active, Expired }
 }
 
 namespace Awesome.Iiko.MtsClients.Models
 {
-    /// <summary>
-    /// Настройки подключения к МТС Premium.
-    /// </summary>
     public class MtsConfig : IMtsConfig
     {
         public string Server { get; set; }
@@ -35,9 +36,6 @@ namespace Awesome.Iiko.MtsClients.Models
         public string LocationId { get; set; }
     }
 
-    /// <summary>
-    /// Точка продаж в МТС.
-    /// </summary>
     public class MtsLocation
     {
         public string LocationId { get; set; }

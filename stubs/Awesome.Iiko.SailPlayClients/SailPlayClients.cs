@@ -1,115 +1,58 @@
-// Stand-in for the maker's SailPlay API client (Awesome.Iiko.SailPlayClients): the clients the plug-in calls.
-// Instead of HTTP they ask the in-memory SailPlay server (SailPlayServer.cs beside this file) started at config.Server.
+// Stand-in for the maker's SailPlay clients: they ask the in-memory SailPlayServer started at config.Server, not HTTP.
 using System;
 using System.Collections.Generic;
 using System.Net;
+using Awesome.Iiko.SailPlayClients.Interfaces;
 using Awesome.Iiko.SailPlayClients.Models;
 using Awesome.Iiko.SailPlayClients.Params;
 using Awesome.Iiko.SailPlayClients.Server;
 using RestSharp;
 
-namespace Awesome.Iiko.SailPlayClients.Interfaces
+namespace Awesome.Iiko.SailPlayClients.Clients;
+
+internal static class SailPlayCall
 {
-    public interface IUserClient
+    internal static RestResponse<T> Run<T>(SailPlayConfig config, Func<SailPlayServer, T> request)
     {
-        RestResponse<UserInfo> GetUserInfo(KeyValuePair<UserIdParam, object> userId);
-        RestResponse<UserInfo> UpdateUser(KeyValuePair<UserIdParam, object> userId, Dictionary<UpdateUserParam, object> parameters);
-        RestResponse<UserInfo> AddUser(string phone, string originUserId);
-        RestResponse<BaseResult> CheckinStop(string phone);
-    }
-
-    public interface ISenderClient
-    {
-        RestResponse<BaseResult> SendSms(string phone, string text);
-    }
-
-    public interface IPromocodeClient
-    {
-        RestResponse<PromocodeInfo> GetPromocode(string code);
-    }
-
-    public interface IPurchaseClient
-    {
-        RestResponse<PurchaseResult> NewPurchase(string phone, string orderNumber, decimal price, int pointsSpent, string promocode);
+        var server = SailPlayServer.Find(config.Server);
+        return server == null
+            ? new RestResponse<T>(new RestRequest()) { ResponseStatus = ResponseStatus.Error, ErrorMessage = $"SailPlay server '{config.Server}' is not reachable" }
+            : new RestResponse<T>(new RestRequest())
+            {
+                Data = request(server), StatusCode = HttpStatusCode.OK, IsSuccessStatusCode = true, ResponseStatus = ResponseStatus.Completed
+            };
     }
 }
 
-namespace Awesome.Iiko.SailPlayClients.Clients
+public class UserClient(SailPlayConfig config) : IUserClient
 {
-    using Awesome.Iiko.SailPlayClients.Interfaces;
+    public RestResponse<UserInfo> GetUserInfo(KeyValuePair<UserIdParam, object> userId) =>
+        SailPlayCall.Run(config, server => server.GetUser(userId.Key, userId.Value));
 
-    /// <summary>
-    /// Общее для клиентов: поиск сервера по адресу и ответ в виде RestResponse.
-    /// </summary>
-    internal static class SailPlayCall
-    {
-        internal static RestResponse<T> Run<T>(SailPlayConfig config, Func<SailPlayServer, T> request)
-        {
-            var response = new RestResponse<T>(new RestRequest());
-            var server = SailPlayServer.Find(config?.Server);
+    public RestResponse<UserInfo> UpdateUser(KeyValuePair<UserIdParam, object> userId, Dictionary<UpdateUserParam, object> parameters) =>
+        SailPlayCall.Run(config, server => server.UpdateUser(userId.Key, userId.Value, parameters));
 
-            if (server == null)
-            {
-                response.ResponseStatus = ResponseStatus.Error;
-                response.ErrorMessage = $"SailPlay server '{config?.Server}' is not reachable";
-                response.ErrorException = new WebException(response.ErrorMessage);
-                return response;
-            }
+    public RestResponse<UserInfo> AddUser(string phone, string originUserId) =>
+        SailPlayCall.Run(config, server => server.RegisterUser(phone, originUserId));
 
-            response.Data = request(server);
-            response.StatusCode = HttpStatusCode.OK;
-            response.IsSuccessStatusCode = true;
-            response.ResponseStatus = ResponseStatus.Completed;
-            return response;
-        }
-    }
+    public RestResponse<BaseResult> CheckinStop(string phone) =>
+        SailPlayCall.Run(config, server => server.CheckinStop(phone));
+}
 
-    public class UserClient : IUserClient
-    {
-        private readonly SailPlayConfig _config;
+public class SenderClient(SailPlayConfig config) : ISenderClient
+{
+    public RestResponse<BaseResult> SendSms(string phone, string text) =>
+        SailPlayCall.Run(config, server => server.SendSms(phone, text));
+}
 
-        public UserClient(SailPlayConfig config) => _config = config ?? throw new ArgumentNullException(nameof(config));
+public class PromocodeClient(SailPlayConfig config) : IPromocodeClient
+{
+    public RestResponse<PromocodeInfo> GetPromocode(string code) =>
+        SailPlayCall.Run(config, server => server.GetPromocode(code));
+}
 
-        public RestResponse<UserInfo> GetUserInfo(KeyValuePair<UserIdParam, object> userId) =>
-            SailPlayCall.Run(_config, server => server.GetUser(userId.Key, userId.Value));
-
-        public RestResponse<UserInfo> UpdateUser(KeyValuePair<UserIdParam, object> userId, Dictionary<UpdateUserParam, object> parameters) =>
-            SailPlayCall.Run(_config, server => server.UpdateUser(userId.Key, userId.Value, parameters));
-
-        public RestResponse<UserInfo> AddUser(string phone, string originUserId) =>
-            SailPlayCall.Run(_config, server => server.RegisterUser(phone, originUserId));
-
-        public RestResponse<BaseResult> CheckinStop(string phone) =>
-            SailPlayCall.Run(_config, server => server.CheckinStop(phone));
-    }
-
-    public class SenderClient : ISenderClient
-    {
-        private readonly SailPlayConfig _config;
-
-        public SenderClient(SailPlayConfig config) => _config = config ?? throw new ArgumentNullException(nameof(config));
-
-        public RestResponse<BaseResult> SendSms(string phone, string text) =>
-            SailPlayCall.Run(_config, server => server.SendSms(phone, text));
-    }
-
-    public class PromocodeClient : IPromocodeClient
-    {
-        private readonly SailPlayConfig _config;
-
-        public PromocodeClient(SailPlayConfig config) => _config = config ?? throw new ArgumentNullException(nameof(config));
-
-        public RestResponse<PromocodeInfo> GetPromocode(string code) =>
-            SailPlayCall.Run(_config, server => server.GetPromocode(code));
-    }
-
-    public class PurchaseClient : IPurchaseClient
-    {
-        private readonly SailPlayConfig _config;
-
-        public PurchaseClient(SailPlayConfig config) => _config = config ?? throw new ArgumentNullException(nameof(config));
-
-        public RestResponse<PurchaseResult> NewPurchase(string phone, string orderNumber, decimal price, int pointsSpent, string promocode) =>
-            SailPlayCall.Run(_config, server => server.NewPurchase(phone, orderNumber, price, pointsSpent, promocode));
-    }
+public class PurchaseClient(SailPlayConfig config) : IPurchaseClient
+{
+    public RestResponse<PurchaseResult> NewPurchase(string phone, string orderNumber, decimal price, int pointsSpent, string promocode) =>
+        SailPlayCall.Run(config, server => server.NewPurchase(phone, orderNumber, price, pointsSpent, promocode));
 }

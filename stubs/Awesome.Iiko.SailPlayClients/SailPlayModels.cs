@@ -1,8 +1,10 @@
-// Stand-in for the maker's SailPlay API client (Awesome.Iiko.SailPlayClients): configuration, enums,
-// request parameters and the data the SailPlay server answers with. Written from the plug-in's callers.
+// Stand-in for the maker's SailPlay client (Awesome.Iiko.SailPlayClients): config, enums, parameters, answers, interfaces.
 using System;
 using System.Collections.Generic;
 using Awesome.Iiko.SailPlayClients.Enums;
+using Awesome.Iiko.SailPlayClients.Models;
+using Awesome.Iiko.SailPlayClients.Params;
+using RestSharp;
 
 namespace Awesome.Iiko.SailPlayClients.Enums
 {
@@ -13,22 +15,13 @@ namespace Awesome.Iiko.SailPlayClients.Enums
 
 namespace Awesome.Iiko.SailPlayClients.Params
 {
-    /// <summary>
-    /// По чему искать гостя.
-    /// </summary>
     public enum UserIdParam { Phone, CardId }
 
-    /// <summary>
-    /// Изменяемые поля гостя (OriginUserId - номер карты).
-    /// </summary>
     public enum UpdateUserParam { BirthDay, LastName, FirstName, MiddleName, Sex, OriginUserId }
 }
 
 namespace Awesome.Iiko.SailPlayClients.Models
 {
-    /// <summary>
-    /// Настройки подключения к SailPlay.
-    /// </summary>
     public class SailPlayConfig
     {
         public string Server { get; set; }
@@ -43,13 +36,10 @@ namespace Awesome.Iiko.SailPlayClients.Models
         public string Message { get; set; }
     }
 
-    /// <summary>
-    /// Данные гостя (OriginUserId - номер карты).
-    /// </summary>
     public class UserInfo : BaseResult
     {
         public string Phone { get; set; }
-        public string OriginUserId { get; set; }
+        public string OriginUserId { get; set; } // card number
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public string MiddleName { get; set; }
@@ -67,12 +57,9 @@ namespace Awesome.Iiko.SailPlayClients.Models
         public List<SailPlaySubscription> Subscriptions { get; set; } = new();
     }
 
-    /// <summary>
-    /// Товар (Sku - номер товара в iiko).
-    /// </summary>
     public class SailPlayProduct
     {
-        public string Sku { get; set; }
+        public string Sku { get; set; } // iiko product number
         public string Name { get; set; }
         public decimal Price { get; set; }
     }
@@ -112,9 +99,7 @@ namespace Awesome.Iiko.SailPlayClients.Models
         public bool IsSubscribed { get; set; }
     }
 
-    /// <summary>
-    /// Промокод (Status Error - неизвестный код).
-    /// </summary>
+    // Status Error: unknown code.
     public class PromocodeInfo : BaseResult
     {
         public string Code { get; set; }
@@ -122,11 +107,34 @@ namespace Awesome.Iiko.SailPlayClients.Models
         public string Title { get; set; }
     }
 
-    /// <summary>
-    /// Итог покупки: баланс баллов после неё.
-    /// </summary>
     public class PurchaseResult : BaseResult
     {
         public int PointsBalance { get; set; }
+    }
+}
+
+namespace Awesome.Iiko.SailPlayClients.Interfaces
+{
+    public interface IUserClient
+    {
+        RestResponse<UserInfo> GetUserInfo(KeyValuePair<UserIdParam, object> userId);
+        RestResponse<UserInfo> UpdateUser(KeyValuePair<UserIdParam, object> userId, Dictionary<UpdateUserParam, object> parameters);
+        RestResponse<UserInfo> AddUser(string phone, string originUserId);
+        RestResponse<BaseResult> CheckinStop(string phone);
+    }
+
+    public interface ISenderClient
+    {
+        RestResponse<BaseResult> SendSms(string phone, string text);
+    }
+
+    public interface IPromocodeClient
+    {
+        RestResponse<PromocodeInfo> GetPromocode(string code);
+    }
+
+    public interface IPurchaseClient
+    {
+        RestResponse<PurchaseResult> NewPurchase(string phone, string orderNumber, decimal price, int pointsSpent, string promocode);
     }
 }

@@ -1,9 +1,7 @@
-// Stand-in for Awesome.Iiko.ViewSession (the maker's window host for iikoFront plug-ins): one UI thread
-// (a WPF dispatcher) for the plug-in's windows, and a session that shows one window at a time on it.
-// Under Mono (no PresentationFramework) Initialize, Shutdown and Close with no window must still run:
-// so no field has a WPF type, Window is touched only in methods that run when a window exists, and ShowView takes
-// Func<object> (a class implementing an interface method whose signature names Window cannot load under Mono).
+// Stand-in for Awesome.Iiko.ViewSession (the maker's window host): one WPF UI thread, one window at a time.
+// Mono has no PresentationFramework: no WPF type in fields or in ShowView's signature; Window only in Show/CloseCurrent.
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
@@ -11,43 +9,23 @@ using Awesome.Iiko.ViewSession.Enums;
 
 namespace Awesome.Iiko.ViewSession
 {
-    /// <summary>
-    /// Сеанс показа окон плагина.
-    /// </summary>
     public interface IViewSession
     {
-        /// <summary>
-        /// Закрыть текущее окно и показать окно (<see cref="Window"/>), созданное фабрикой (в потоке UI).
-        /// </summary>
         void ShowView(Func<object> viewFactory);
-
-        /// <summary>
-        /// Закрыть текущее окно.
-        /// </summary>
         void Close();
     }
 
-    /// <summary>
-    /// Сеанс показа окон в общем потоке UI (<see cref="Initialize"/> / <see cref="Shutdown"/>).
-    /// </summary>
     public class ViewSession : IViewSession
     {
-        private static readonly object Sync = new object();
+        private static readonly object Sync = new();
         private static Thread uiThread;
         private static Dispatcher dispatcher;
-
-        /// <summary>
-        /// Текущее окно (<see cref="Window"/>), хранится как object.
-        /// </summary>
         private object currentWindow;
 
         public ViewSession(ProcessAttachingType type)
         {
         }
 
-        /// <summary>
-        /// Запустить поток UI (повторный вызов ничего не делает).
-        /// </summary>
         public static void Initialize()
         {
             lock (Sync)
@@ -57,7 +35,7 @@ namespace Awesome.Iiko.ViewSession
                     return;
                 }
                 using var ready = new ManualResetEventSlim();
-                var thread = new Thread(() =>
+                uiThread = new Thread(() =>
                 {
                     dispatcher = Dispatcher.CurrentDispatcher;
                     ready.Set();
@@ -67,16 +45,12 @@ namespace Awesome.Iiko.ViewSession
                     IsBackground = true,
                     Name = "ViewSession UI",
                 };
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
+                uiThread.SetApartmentState(ApartmentState.STA);
+                uiThread.Start();
                 ready.Wait();
-                uiThread = thread;
             }
         }
 
-        /// <summary>
-        /// Остановить поток UI (окна закрываются вместе с ним).
-        /// </summary>
         public static void Shutdown()
         {
             lock (Sync)
@@ -85,42 +59,54 @@ namespace Awesome.Iiko.ViewSession
                 {
                     return;
                 }
-                var ui = dispatcher;
-                ui.BeginInvoke(DispatcherPriority.Send, new Action(ui.InvokeShutdown));
+                dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(dispatcher.InvokeShutdown));
                 uiThread.Join(TimeSpan.FromSeconds(5));
                 uiThread = null;
                 dispatcher = null;
             }
         }
 
-        public void ShowView(Func<object> viewFactory)
-        {
-            if (viewFactory == null)
-            {
-                throw new ArgumentNullException(nameof(viewFactory));
-            }
-            Invoke(() => Show(viewFactory));
-        }
+        public void ShowView(Func<object> viewFactory) => Invoke(() => Show(viewFactory));
 
         public void Close()
         {
-            if (currentWindow == null)
+            if (currentWindow != null)
             {
-                return;
+                Invoke(CloseCurrent);
             }
-            Invoke(CloseCurrent);
         }
 
+        // A failure on the UI thread (under Mono: JIT of Show) is rethrown to the caller instead of killing the process.
+        // BeginInvoke and a wait, as Mono's Dispatcher.Invoke never returns.
         private static void Invoke(Action action)
         {
             var ui = dispatcher ?? throw new InvalidOperationException("ViewSession.Initialize() has not been called.");
             if (ui.CheckAccess())
             {
                 action();
+                return;
             }
-            else
+            Exception error = null;
+            using var done = new ManualResetEventSlim();
+            ui.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
-                ui.Invoke(DispatcherPriority.Normal, action);
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
+                {
+                    done.Set();
+                }
+            }));
+            done.Wait();
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
             }
         }
 
@@ -128,30 +114,16 @@ namespace Awesome.Iiko.ViewSession
         {
             CloseCurrent();
             var window = (Window)viewFactory();
-            if (window == null)
-            {
-                return;
-            }
             window.Closed += (sender, _) => Interlocked.CompareExchange(ref currentWindow, null, sender);
             currentWindow = window;
             window.Show();
         }
 
-        private void CloseCurrent()
-        {
-            var window = (Window)Interlocked.Exchange(ref currentWindow, null);
-            window?.Close();
-        }
+        private void CloseCurrent() => ((Window)Interlocked.Exchange(ref currentWindow, null))?.Close();
     }
 }
 
 namespace Awesome.Iiko.ViewSession.Enums
 {
-    /// <summary>
-    /// Способ подключения к процессу iikoFront.
-    /// </summary>
-    public enum ProcessAttachingType
-    {
-        LocalNetworkConnection,
-    }
+    public enum ProcessAttachingType { LocalNetworkConnection }
 }

@@ -1,6 +1,6 @@
-// Stand-in for Sentry.Serilog (Sentry's Serilog sink), written over the real Sentry SDK package:
-// events at or above MinimumEventLevel go to Sentry, lower ones at or above MinimumBreadcrumbLevel become breadcrumbs.
+// Stand-in for Sentry.Serilog (Sentry's Serilog sink), written over the real Sentry SDK package.
 using System;
+using System.Threading;
 using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
@@ -9,37 +9,32 @@ using Serilog.Events;
 
 namespace Sentry.Serilog
 {
-    /// <summary>
-    /// Настройки Sentry для приёмника Serilog.
-    /// </summary>
     public class SentrySerilogOptions : SentryOptions
     {
         public LogEventLevel MinimumBreadcrumbLevel { get; set; } = LogEventLevel.Information;
         public LogEventLevel MinimumEventLevel { get; set; } = LogEventLevel.Error;
     }
 
-    /// <summary>
-    /// Приёмник Serilog, отправляющий события в Sentry; освобождение дожидается отправки и закрывает SDK.
-    /// </summary>
-    internal sealed class SentrySink : ILogEventSink, IDisposable
+    internal sealed class SentrySink(SentrySerilogOptions options) : ILogEventSink, IDisposable
     {
-        private readonly SentrySerilogOptions options;
-        private IDisposable sdk;
-
-        public SentrySink(SentrySerilogOptions options)
-        {
-            this.options = options;
-            sdk = SentrySdk.Init(options);
-        }
+        private IDisposable sdk = SentrySdk.Init(options);
 
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage();
+            var (eventLevel, breadcrumbLevel) = logEvent.Level switch
+            {
+                LogEventLevel.Fatal => (SentryLevel.Fatal, BreadcrumbLevel.Fatal),
+                LogEventLevel.Error => (SentryLevel.Error, BreadcrumbLevel.Error),
+                LogEventLevel.Warning => (SentryLevel.Warning, BreadcrumbLevel.Warning),
+                LogEventLevel.Information => (SentryLevel.Info, BreadcrumbLevel.Info),
+                _ => (SentryLevel.Debug, BreadcrumbLevel.Debug),
+            };
             if (logEvent.Level >= options.MinimumEventLevel)
             {
                 var sentryEvent = new SentryEvent(logEvent.Exception)
                 {
-                    Level = ToSentryLevel(logEvent.Level),
+                    Level = eventLevel,
                     Message = new SentryMessage { Message = logEvent.MessageTemplate.Text, Formatted = message },
                 };
                 foreach (var property in logEvent.Properties)
@@ -50,46 +45,16 @@ namespace Sentry.Serilog
             }
             else if (logEvent.Level >= options.MinimumBreadcrumbLevel)
             {
-                SentrySdk.AddBreadcrumb(message, level: ToBreadcrumbLevel(logEvent.Level));
+                SentrySdk.AddBreadcrumb(message, level: breadcrumbLevel);
             }
         }
 
-        private static SentryLevel ToSentryLevel(LogEventLevel level) => level switch
-        {
-            LogEventLevel.Fatal => SentryLevel.Fatal,
-            LogEventLevel.Error => SentryLevel.Error,
-            LogEventLevel.Warning => SentryLevel.Warning,
-            LogEventLevel.Information => SentryLevel.Info,
-            _ => SentryLevel.Debug,
-        };
-
-        private static BreadcrumbLevel ToBreadcrumbLevel(LogEventLevel level) => level switch
-        {
-            LogEventLevel.Fatal => BreadcrumbLevel.Fatal,
-            LogEventLevel.Error => BreadcrumbLevel.Error,
-            LogEventLevel.Warning => BreadcrumbLevel.Warning,
-            LogEventLevel.Information => BreadcrumbLevel.Info,
-            _ => BreadcrumbLevel.Debug,
-        };
-
-        public void Dispose()
-        {
-            var handle = sdk;
-            sdk = null;
-            if (handle != null)
-            {
-                SentrySdk.Flush(options.FlushTimeout);
-                handle.Dispose();
-            }
-        }
+        public void Dispose() => Interlocked.Exchange(ref sdk, null)?.Dispose();
     }
 }
 
 namespace Serilog
 {
-    /// <summary>
-    /// <c>WriteTo.Sentry(...)</c>.
-    /// </summary>
     public static class SentrySinkExtensions
     {
         public static LoggerConfiguration Sentry(this LoggerSinkConfiguration writeTo, Action<SentrySerilogOptions> configure)

@@ -22,9 +22,9 @@ namespace SailPlayPlugin.App.Wpf.Models
         /// </summary>
         public Guid? _orderId;
 
-        private readonly IViewManager _viewManager;
-        private readonly Action<Exception> _onError;
-        private readonly IOperationService _operationService;
+        protected readonly IViewManager _viewManager;
+        protected readonly Action<Exception> _onError;
+        protected readonly IOperationService _operationService;
         private readonly SailPlaySmsHelper _smsHelper;
 
         private string _phone = string.Empty;

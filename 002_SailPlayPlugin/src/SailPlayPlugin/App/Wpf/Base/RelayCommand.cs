@@ -58,46 +58,17 @@ namespace SailPlayPlugin.App.Wpf.Base
     /// Команда с типизированным параметром
     /// </summary>
     /// <typeparam name="T">Тип параметра</typeparam>
-    public class RelayCommand<T> : ICommand
+    public class RelayCommand<T> : RelayCommand
     {
-        /// <summary>
-        /// Действие
-        /// </summary>
-        private readonly Action<T> _execute;
-
-        /// <summary>
-        /// Условие выполнения
-        /// </summary>
-        private readonly Func<T, bool> _canExecute;
-
         /// <summary>
         /// Конструктор
         /// </summary>
         /// <param name="execute">Действие</param>
         /// <param name="canExecute">Условие выполнения</param>
         public RelayCommand(Action<T> execute, Func<T, bool> canExecute = null)
+            : base(x => execute(x is T value ? value : default),
+                canExecute == null ? null : x => canExecute(x is T value ? value : default))
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
-
-        /// <summary>
-        /// Событие изменения возможности выполнения
-        /// </summary>
-        public event EventHandler CanExecuteChanged
-        {
-            add => CommandManager.RequerySuggested += value;
-            remove => CommandManager.RequerySuggested -= value;
-        }
-
-        /// <summary>
-        /// Можно ли выполнить
-        /// </summary>
-        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter is T value ? value : default);
-
-        /// <summary>
-        /// Выполнить
-        /// </summary>
-        public void Execute(object parameter) => _execute(parameter is T value ? value : default);
     }
 }

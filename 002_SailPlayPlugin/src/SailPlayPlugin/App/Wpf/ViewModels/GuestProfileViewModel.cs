@@ -63,12 +63,12 @@ namespace SailPlayPlugin.App.Wpf.ViewModels
 
         public RelayCommand MaleSelectCommand
         {
-            get { return new RelayCommand(_ => { Model?.MaleSelect(); }, __ => Gender == Gender.Male); }
+            get { return new RelayCommand(_ => { Model?.MaleSelect(); }, __ => Gender != Gender.Male); }
         }
 
         public RelayCommand FemaleSelectCommand
         {
-            get { return new RelayCommand(_ => { Model?.FemaleSelect(); }, __ => Gender == Gender.Female); }
+            get { return new RelayCommand(_ => { Model?.FemaleSelect(); }, __ => Gender != Gender.Female); }
         }
 
         public RelayCommand CloseCommand
