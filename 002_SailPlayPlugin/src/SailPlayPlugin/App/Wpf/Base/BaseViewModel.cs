@@ -58,16 +58,6 @@ namespace SailPlayPlugin.App.Wpf.Base
         }
 
         /// <summary>
-        /// Сообщение о загрузке
-        /// </summary>
-        public string LoadingMessage => _model?.LoadingMessage;
-
-        /// <summary>
-        /// Выполняется ли фоновая операция
-        /// </summary>
-        public bool IsLoading => _model?.IsLoading ?? false;
-
-        /// <summary>
         /// Сообщить об изменении свойства
         /// </summary>
         /// <param name="name">Имя свойства</param>
