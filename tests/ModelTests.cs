@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Awesome.Iiko.MtsClients.Enum;
@@ -11,6 +12,7 @@ using SailPlayPlugin.App.Helpers;
 using SailPlayPlugin.App.Models;
 using SailPlayPlugin.App.Wpf.Base;
 using SailPlayPlugin.App.Wpf.Models;
+using SailPlayPlugin.App.Wpf.ViewModels;
 using Xunit;
 using static SailPlayPlugin.App.Helpers.PromocodeHelper.PromocodeStatus;
 using Ctx = SailPlayPlugin.PluginContext;
@@ -86,9 +88,15 @@ namespace SailPlayPlugin.Tests
             Assert.Equal("9", m.OrdersHistoryView.First().OrderNumber);
             Assert.Equal((5, true, false), (m.OrdersHistoryView.Count, m.IsLastOrdersHistoryView, m.IsFirstOrdersHistoryView));
             Assert.False(m.IsLastPointsHistoryView);
+            var vm = new OrderGuestInfoViewModel();
+            ((BaseViewModel)vm).Model = m;
+            var changed = new List<string>();
+            vm.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
             m.UpOrdersHistoryIndexView();
             m.UpOrdersHistoryIndexView();
             Assert.Equal((1, 5, false, true), (m.OrdersHistoryIndexView, m.OrdersHistoryView.Count, m.IsLastOrdersHistoryView, m.IsFirstOrdersHistoryView));
+            Assert.Contains(nameof(vm.UpOrdersHistoryIndexViewCommand), changed); // the paging buttons re-read their state
+            Assert.Contains(nameof(vm.DownOrdersHistoryIndexViewCommand), changed);
             m.DownOrdersHistoryIndexView();
             m.DownOrdersHistoryIndexView();
             Assert.Equal((0, "9"), (m.OrdersHistoryIndexView, m.OrdersHistoryView.First().OrderNumber));

@@ -1,4 +1,5 @@
-// Stand-in for Ninject (the DI container): a kernel with method bindings, optional singleton scope, and modules.
+// Stand-in for Ninject (the DI container): a kernel with method bindings, optional singleton scope, and modules;
+// disposing the kernel disposes the singletons it created.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -8,7 +9,7 @@ using Ninject.Syntax;
 
 namespace Ninject
 {
-    public interface IKernel
+    public interface IKernel : IDisposable
     {
         IBindingToSyntax<T> Bind<T>();
         T Get<T>();
@@ -38,7 +39,15 @@ namespace Ninject
             ? ((Binding<T>)binding).Resolve()
             : throw new InvalidOperationException($"Error activating {typeof(T).Name}: no binding is available.");
 
-        private sealed class Binding<T> : IBindingToSyntax<T>, IBindingInSyntax<T>, IContext
+        public void Dispose()
+        {
+            foreach (var binding in bindings.Values)
+            {
+                ((IDisposable)binding).Dispose();
+            }
+        }
+
+        private sealed class Binding<T> : IBindingToSyntax<T>, IBindingInSyntax<T>, IContext, IDisposable
         {
             private Func<IContext, T> method;
             private Lazy<T> single;
@@ -53,6 +62,14 @@ namespace Ninject
             public void InSingletonScope() => single = new Lazy<T>(() => method(this), LazyThreadSafetyMode.PublicationOnly);
 
             public T Resolve() => single != null ? single.Value : method(this);
+
+            public void Dispose()
+            {
+                if (single?.IsValueCreated == true)
+                {
+                    (single.Value as IDisposable)?.Dispose();
+                }
+            }
         }
     }
 }

@@ -13,6 +13,7 @@ namespace SailPlayPlugin.App.Wpf.Helpers
 		private readonly Timer _processBarcodeTimer;
 		private readonly Action<string> _processBarcode;
 		private string _barcode;
+		private readonly object _barcodeLock = new object();
 		private readonly TimeSpan _delay = TimeSpan.FromMilliseconds(100);
 		private DateTime _lastKeystroke = DateTime.MinValue;
 
@@ -26,42 +27,48 @@ namespace SailPlayPlugin.App.Wpf.Helpers
 
 		private void Elapsed(object sender, ElapsedEventArgs e)
 		{
-			if (DateTime.Now - _lastKeystroke <= _delay)
+			lock (_barcodeLock)
 			{
-				return;
-			}
-
-			try
-			{
-				_processBarcodeTimer.Stop();
-
-				if (string.IsNullOrWhiteSpace(_barcode))
+				if (DateTime.Now - _lastKeystroke <= _delay)
 				{
 					return;
 				}
 
-				if (_barcode.Length < 3)
+				try
 				{
-					return;
+					_processBarcodeTimer.Stop();
+
+					if (string.IsNullOrWhiteSpace(_barcode))
+					{
+						return;
+					}
+
+					if (_barcode.Length < 3)
+					{
+						return;
+					}
+
+					_processBarcode?.Invoke(_barcode);
+
+					Log.Information("Barcode scanned: {Barcode}", _barcode);
 				}
-
-				_processBarcode?.Invoke(_barcode);
-
-				Log.Information("Barcode scanned: {Barcode}", _barcode);
-			}
-			finally
-			{
-				_barcode = string.Empty;
+				finally
+				{
+					_barcode = string.Empty;
+				}
 			}
 		}
 
 		private void View_KeyDown(object sender, KeyEventArgs e)
 		{
-			_barcode += ConvertKeyToString(e.Key).ToLower();
-			_lastKeystroke = DateTime.Now;
-			if (_processBarcodeTimer.Enabled == false)
+			lock (_barcodeLock)
 			{
-				_processBarcodeTimer.Start();
+				_barcode += ConvertKeyToString(e.Key).ToLower();
+				_lastKeystroke = DateTime.Now;
+				if (_processBarcodeTimer.Enabled == false)
+				{
+					_processBarcodeTimer.Start();
+				}
 			}
 		}
 

@@ -144,7 +144,10 @@ namespace SailPlayPlugin.App.Wpf.Models
 				{
 					try
 					{
-						order.SetPromocodeData(Promocode, _operationService);
+						if (order.SetPromocodeData(Promocode, _operationService) == null)
+						{
+							return;
+						}
 					}
 					catch (Exception ex)
 					{

@@ -12,6 +12,7 @@ using SailPlayPlugin.App.Extensions.Order.SailPlay;
 using SailPlayPlugin.App.Helpers;
 using SailPlayPlugin.App.Models;
 using SailPlayPlugin.App.Wpf.Base;
+using SailPlayPlugin.App.Wpf.ViewModels;
 using SailPlayPlugin.App.Wpf.Views;
 using Serilog;
 
@@ -411,7 +412,7 @@ namespace SailPlayPlugin.App.Wpf.Models
         public void PrivilegeSelect() => SelectTab(Tab.Privilege);
 
         /// <summary>
-        /// Показать страницу истории заказов.
+        /// Показать страницу истории заказов и оповестить кнопки листания модели представления.
         /// </summary>
         private void ShowOrdersHistoryPage(int index)
         {
@@ -419,10 +420,12 @@ namespace SailPlayPlugin.App.Wpf.Models
             OrdersHistoryView = new ObservableCollection<OrderHistory>(_ordersHistory.Skip(index * PageSize).Take(PageSize));
             OnPropertyChanged(nameof(OrdersHistoryIndexView));
             OnPropertyChanged(nameof(OrdersHistoryView));
+            OnPropertyChanged(nameof(OrderGuestInfoViewModel.UpOrdersHistoryIndexViewCommand));
+            OnPropertyChanged(nameof(OrderGuestInfoViewModel.DownOrdersHistoryIndexViewCommand));
         }
 
         /// <summary>
-        /// Показать страницу истории баллов.
+        /// Показать страницу истории баллов и оповестить кнопки листания модели представления.
         /// </summary>
         private void ShowPointsHistoryPage(int index)
         {
@@ -430,6 +433,8 @@ namespace SailPlayPlugin.App.Wpf.Models
             PointsHistoryView = new ObservableCollection<PointsHistory>(_pointsHistory.Skip(index * PageSize).Take(PageSize));
             OnPropertyChanged(nameof(PointsHistoryIndexView));
             OnPropertyChanged(nameof(PointsHistoryView));
+            OnPropertyChanged(nameof(OrderGuestInfoViewModel.UpPointsHistoryIndexViewCommand));
+            OnPropertyChanged(nameof(OrderGuestInfoViewModel.DownPointsHistoryIndexViewCommand));
         }
 
         /// <summary>
@@ -511,11 +516,16 @@ namespace SailPlayPlugin.App.Wpf.Models
             => ViewModel.Window.Dispatcher.Invoke(() => SmsKeyboardView.Generator(Phone, _viewManager, onValueChange).ShowDialog());
 
         /// <summary>
-        /// Сохранить баллы к списанию в заказе.
+        /// Сохранить баллы к списанию в заказе (не удалось — сообщение об ошибке).
         /// </summary>
         private void StorePoints()
         {
-            PluginContext.Operations.GetOrderById(_orderId).SetPointsData(Points, _operationService);
+            if (PluginContext.Operations.GetOrderById(_orderId).SetPointsData(Points, _operationService) == null)
+            {
+                PluginContext.Operations.AddErrorMessage(CultureHelper.GetCultureString("string_application_attempt_failed"));
+                return;
+            }
+
             IsPointsActivated = true;
         }
 
@@ -576,7 +586,13 @@ namespace SailPlayPlugin.App.Wpf.Models
                 SetPromocodeStatus(PromocodeHelper.CheckPromocode(Promocode));
                 if (PromocodeStatus == PromocodeHelper.PromocodeStatus.Applied)
                 {
-                    PluginContext.Operations.GetOrderById(_orderId).SetPromocodeData(Promocode, _operationService);
+                    if (PluginContext.Operations.GetOrderById(_orderId).SetPromocodeData(Promocode, _operationService) == null)
+                    {
+                        SetPromocodeStatus(PromocodeHelper.PromocodeStatus.Default);
+                        PluginContext.Operations.AddErrorMessage(CultureHelper.GetCultureString("string_application_attempt_failed"));
+                        return;
+                    }
+
                     IsPromocodeActivated = true;
                 }
             }

@@ -179,7 +179,7 @@ namespace SailPlayPlugin.App.Wpf.Models
         {
             try
             {
-                _onValueChange?.Invoke(_smsHelper?.SmsCodeCheck(Code) ?? false);
+                _onValueChange?.Invoke(false);
                 ViewModel.Window.Close();
             }
             catch (Exception ex)

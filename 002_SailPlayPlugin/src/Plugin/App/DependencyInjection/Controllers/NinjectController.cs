@@ -36,6 +36,7 @@ public class NinjectController : IDisposable
         if (disposing)
         {
             Module?.Dispose();
+            Kernel?.Dispose();
         }
     }
 

@@ -18,6 +18,11 @@ namespace SailPlayPlugin.App.Wpf.Base
         private int _loadingCount;
 
         /// <summary>
+        /// Блокировка счётчика операций и сообщения о загрузке
+        /// </summary>
+        private readonly object _loadingLock = new object();
+
+        /// <summary>
         /// Сообщение о загрузке
         /// </summary>
         private string _loadingMessage;
@@ -49,9 +54,12 @@ namespace SailPlayPlugin.App.Wpf.Base
         /// <returns>Задача операции</returns>
         public Task RunLoadingOperation(Action action)
         {
-            Interlocked.Increment(ref _loadingCount);
-            OnPropertyChanged(nameof(IsLoading));
-            SetLoadingMessage(CultureHelper.GetCultureString("string_loading"));
+            lock (_loadingLock)
+            {
+                Interlocked.Increment(ref _loadingCount);
+                OnPropertyChanged(nameof(IsLoading));
+                SetLoadingMessage(CultureHelper.GetCultureString("string_loading"));
+            }
 
             return Task.Run(() =>
             {
@@ -65,9 +73,12 @@ namespace SailPlayPlugin.App.Wpf.Base
                 }
                 finally
                 {
-                    if (Interlocked.Decrement(ref _loadingCount) == 0)
+                    lock (_loadingLock)
                     {
-                        ClearLoadingMessage();
+                        if (Interlocked.Decrement(ref _loadingCount) == 0)
+                        {
+                            ClearLoadingMessage();
+                        }
                     }
 
                     OnPropertyChanged(nameof(IsLoading));
