@@ -64,7 +64,7 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Sentry(item =>
                 {
-                    item.Dsn = "https://<sentry-key>@sentry.example/15";
+                    item.Dsn = Consts.SentryDsn;
                     item.SendDefaultPii = true;
                     item.StackTraceMode = StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 100;
