@@ -8,7 +8,7 @@ namespace SailPlayPlugin.App.Wpf.Models
 {
 
 	/// <summary>
-	/// Модель превдставления для ввода смс кода
+	/// Модель представления для ввода смс кода
 	/// </summary>
 	internal class SmsKeyboardModel : BaseModel
     {
@@ -30,7 +30,7 @@ namespace SailPlayPlugin.App.Wpf.Models
         /// <summary>
         /// Действие при изменении выбранного значения
         /// </summary>
-        public readonly Action<bool> _onValueChange;
+        private readonly Action<bool> _onValueChange;
 
         /// <summary>
         /// Количество секунд до отправки
@@ -160,7 +160,7 @@ namespace SailPlayPlugin.App.Wpf.Models
         /// <summary>
         /// Показать клавиатуру ввода
         /// </summary>
-        public void ShowPromocodeKeyboard()
+        public void ShowSmsCodeKeyboard()
         {
             try
             {

@@ -36,7 +36,7 @@ namespace SailPlayPlugin.App.Wpf.ViewModels
                 x => NumberSecondsBeforeSending == 0);
 
         public RelayCommand ShowSmsCodeKeyboardCommand
-            => new RelayCommand(x => { Model?.ShowPromocodeKeyboard(); });
+            => new RelayCommand(x => { Model?.ShowSmsCodeKeyboard(); });
 
         public RelayCommand CancelCommand
             => new RelayCommand(x => { Model?.Cancel(); });
