@@ -45,20 +45,20 @@ namespace SailPlayPlugin.App.Wpf.Converters
             {
                 case PromocodeHelper.PromocodeStatus.Applied:
                     {
-                        return ((SolidColorBrush)new BrushConverter().ConvertFromString(PromocodeAppliedColor));
+                        return new BrushConverter().ConvertFromString(PromocodeAppliedColor);
                     }
                 case PromocodeHelper.PromocodeStatus.NotFound:
                     {
-                        return ((SolidColorBrush)new BrushConverter().ConvertFromString(PromocodeNotFoundColor));
+                        return new BrushConverter().ConvertFromString(PromocodeNotFoundColor);
                     }
                 case PromocodeHelper.PromocodeStatus.NotAvailable:
                     {
-                        return ((SolidColorBrush)new BrushConverter().ConvertFromString(PromocodeNotAvailableColor));
+                        return new BrushConverter().ConvertFromString(PromocodeNotAvailableColor);
                     }
                 case PromocodeHelper.PromocodeStatus.Default:
                 default:
                     {
-                        return ((SolidColorBrush)new BrushConverter().ConvertFromString(PromocodeDefaultColor));
+                        return new BrushConverter().ConvertFromString(PromocodeDefaultColor);
                     }
             }
         }
