@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Awesome.Iiko.SailPlayClients.Enums;
 using Awesome.Iiko.SailPlayClients.Params;
 using SailPlayPlugin.App.Extensions;
 using SailPlayPlugin.App.Extensions.Order.SailPlay;
@@ -312,7 +313,7 @@ namespace SailPlayPlugin.App.Wpf.Models
                                                       .GetUserInfo(
                                                           new KeyValuePair<UserIdParam, object>(UserIdParam.Phone, Phone))
                                                       ?.Data;
-                        if (userResult?.Status != Awesome.Iiko.SailPlayClients.Enums.ResultStatus.Ok)
+                        if (userResult?.Status != ResultStatus.Ok)
                         {
                             PluginContext.Operations.AddErrorMessage(
                                 string.Format(CultureHelper.GetCultureString("string_failed_get_user_phone_number_info"),
@@ -329,7 +330,7 @@ namespace SailPlayPlugin.App.Wpf.Models
                                                       .GetUserInfo(
                                                           new KeyValuePair<UserIdParam, object>(UserIdParam.CardId,
                                                               CardNumber))?.Data;
-                        if (userResult?.Status != Awesome.Iiko.SailPlayClients.Enums.ResultStatus.Ok)
+                        if (userResult?.Status != ResultStatus.Ok)
                         {
                             PluginContext.Operations.AddErrorMessage(
                                 string.Format(

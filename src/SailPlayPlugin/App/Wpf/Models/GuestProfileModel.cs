@@ -167,9 +167,7 @@ namespace SailPlayPlugin.App.Wpf.Models
                 try
                 {
                     var parsedDate = DateTime.Parse(CorrectBirthDate);
-                    var offset = DateTimeOffset.Now;
-
-                    return parsedDate < offset.DateTime;
+                    return parsedDate < DateTime.Now;
                 }
                 catch (IndexOutOfRangeException)
                 {
@@ -358,7 +356,7 @@ namespace SailPlayPlugin.App.Wpf.Models
                     var updateResult = PluginContext.UserClient.UpdateUser(
                         new KeyValuePair<UserIdParam, object>(UserIdParam.Phone, _phone), updateParams)?.Data;
 
-                    if (updateResult?.Status != Awesome.Iiko.SailPlayClients.Enums.ResultStatus.Ok)
+                    if (updateResult?.Status != ResultStatus.Ok)
                     {
                         PluginContext.Operations.AddErrorMessage(
                             CultureHelper.GetCultureString("string_failed_to_save_user_data"));
@@ -390,7 +388,7 @@ namespace SailPlayPlugin.App.Wpf.Models
                 PluginContext.UserClient.GetUserInfo(
                     new KeyValuePair<UserIdParam, object>(UserIdParam.Phone, _phone)).Data;
 
-            if (userResult?.Status != Awesome.Iiko.SailPlayClients.Enums.ResultStatus.Ok)
+            if (userResult?.Status != ResultStatus.Ok)
             {
                 PluginContext.Operations.AddErrorMessage(
                     string.Format(
