@@ -9,9 +9,9 @@ public class NinjectController : IDisposable
     private readonly NinjectModule Module;
     public IKernel Kernel { get; private set; } = null!;
 
-    public NinjectController(NinjectModule modul)
+    public NinjectController(NinjectModule module)
     {
-        Module = modul;
+        Module = module;
         ResetModule();
     }
 
